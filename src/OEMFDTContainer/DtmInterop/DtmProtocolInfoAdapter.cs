@@ -63,6 +63,8 @@ namespace OEMFDTContainer.DtmInterop
 
         public IReadOnlyCollection<Runtime.BusProtocol> RequiredProtocols => this.typeInfoProvider.RequiredProtocols;
 
+        public Fdt.Dtm.DeviceTypeInfo DeviceTypeInfo => this.typeInfoProvider.DeviceTypeInfo;
+
         public CommunicationChannelInfo ChannelInfo
         {
             get

@@ -1,6 +1,6 @@
 using Fdt.Dtm;
 using Fdt.Dtm.IO;
-using Ralronex.Fdt100;
+using Jigfdt.Fdt100;
 using OEMFDTContainer.Runtime;
 using OEMFDTContainer.Runtime.Exceptions;
 using System;
