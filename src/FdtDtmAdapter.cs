@@ -230,7 +230,7 @@ internal partial class FdtDtmAdapter : DtmBase, IDtm, IDtmInformation, IDtmParam
 			}
 
 			// set NetworkData and AddressInfo
-			if (dtmImportExport.AddressInfo != null)
+			if (this.fdt3Proxy.NetworkData != null && dtmImportExport.AddressInfo != null)
 			{
 				AddressInfo addressInfo = dtmImportExport.AddressInfo;
 				// Runs before SetAddressInfo so that a lone device address with id 0 goes to the
@@ -239,12 +239,10 @@ internal partial class FdtDtmAdapter : DtmBase, IDtm, IDtmInformation, IDtmParam
 				this.fdt3Proxy.NetworkData.SetAddressInfo(addressInfo);
 			}
 
-			// NetworkData is checked for null here, but the address step above calls
-			// SetAddressInfo on it without that check.
 			if (this.fdt3Proxy.NetworkData != null && dtmImportExport.NetworkDataInfo != null && dtmImportExport.NetworkDataInfo.NetworkDataItems != null)
 			{
 				// get NetworkDataInfo of actual active protocol
-				NetworkDataInfo networkDataInfoDtm = this.GetNetworkInfo(this.GetFirstProtocol().ProtocolId, false);
+				NetworkDataInfo networkDataInfoDtm = this.GetNetworkInfo(this.GetFirstProtocol().ProtocolId, true);
 
 				// loop through all network data items stored in import/export document
 				foreach (NetworkData networkData in dtmImportExport.NetworkDataInfo.NetworkDataItems.OfType<NetworkData>().ToList())

@@ -50,7 +50,13 @@ namespace Stubs
 
 		public CommunicationChannelInfo CommunicationChannelInfos { get; } = new CommunicationChannelInfo();
 
-		public NetworkDataInfo GetNetworkDataInfo(Guid protocolId) => protocolId == this.Protocol ? this.networkDataInfo : null;
+		/// <summary>Hands out a copy of the items, as a DTM hands out its data.</summary>
+		public NetworkDataInfo GetNetworkDataInfo(Guid protocolId)
+		{
+			NetworkDataInfo copy = protocolId == this.Protocol ? new NetworkDataInfo() : null;
+			copy?.NetworkDataItems.AddRange(this.networkDataInfo.NetworkDataItems);
+			return copy;
+		}
 
 		public void SetAddressInfo(AddressInfo addressInfo) => this.AddressInfo = addressInfo;
 

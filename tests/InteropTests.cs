@@ -40,12 +40,17 @@ public class InteropTests
 		container.ActiveProtocols = new[] { new BusProtocol(Protocol), new BusProtocol(Other) };
 		NetworkData unchanged = Items(dtm)[1];
 
-		Assert.True(((IDtmParameter)new ProcessDataChannel(container, info)).SetParameters(string.Empty, File.ReadAllText("parameters.xml")));
+		IDtmParameter fdt1 = new ProcessDataChannel(container, info);
+		Assert.True(fdt1.SetParameters(string.Empty, File.ReadAllText("parameters.xml")));
 		Assert.Equal(new[] { new BusProtocol(Protocol) }, container.ActiveProtocols);
 		Assert.Equal(1, dtm.AddressInfo.DeviceAddresses.Single().Id);
 		Assert.Equal(new[] { "1 20", "2 18", "3 21", "4 22" }, Items(dtm).Select(item => item.Id + " " + item.Address));
 		Assert.Same(unchanged, Items(dtm)[1]);
 		Assert.Empty(container.Events);
+
+		// A second import that restores a value is written too.
+		Assert.True(fdt1.SetParameters(string.Empty, "<DtmParameter><NetworkData id='3' address='19'/></DtmParameter>"));
+		Assert.Equal("19", Items(dtm)[2].Address);
 	}
 
 	[Fact]
