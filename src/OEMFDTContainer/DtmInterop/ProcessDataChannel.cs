@@ -23,31 +23,31 @@ namespace OEMFDTContainer.DtmInterop
             // Without a parameter schema, nothing is read: the error is logged, then thrown.
             if (GetParameterSchema() == null)
             {
-                Log(LogEventTypeEnum.Error, ErrorMessages.HostInstanceIdNull(), Array.Empty<object>());
+                Log(LogEventTypeEnum.Error, ErrorMessages.HostInstanceIdNull());
 
                 throw new FdtInteropException(this, ErrorMessages.HostInstanceIdNull());
             }
 
-            Guid currentDtmInstanceId = GetFirstProtocol().ProtocolId;
+            Guid protocolId = GetFirstProtocol().ProtocolId;
             // End is called right after Begin, so this call blocks until the process data is
             // returned.
-            IAsyncResult res = pdService.BeginGetProcessData(currentDtmInstanceId, null, null);
-            ProcessDataInfo channelsOfIOLinkModule = pdService.EndGetProcessData(res);
+            IAsyncResult res = pdService.BeginGetProcessData(protocolId, null, null);
+            ProcessDataInfo processDataInfo = pdService.EndGetProcessData(res);
 
-            List<IOSignalInfo> IOsignals = new List<IOSignalInfo>();
+            List<IOSignalInfo> ioSignals = new List<IOSignalInfo>();
             // Signals inside nested groups come out as one flat list, in depth-first document
             // order.
-            CollectIOSignals(channelsOfIOLinkModule.ProcessDataItems, IOsignals);
+            CollectIOSignals(processDataInfo.ProcessDataItems, ioSignals);
 
             DeviceTypeInfo currentDeviceInfo = InteropInfo.DeviceTypeInfo;
 
-            foreach (var ioChannel in IOsignals)
+            foreach (var ioChannel in ioSignals)
             {
                 var processDataChannel = new IoSignalChannel(
                     this,
                     DtmServices.DtmSystemTag,
                     currentDeviceInfo,
-                    currentDtmInstanceId,
+                    protocolId,
                     pdService,
                     ioChannel);
 
