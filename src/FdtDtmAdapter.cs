@@ -251,7 +251,7 @@ internal partial class FdtDtmAdapter : DtmBase, IDtm, IDtmInformation, IDtmParam
 					NetworkData networkDataToSet = networkData;
 
 					// Update in Dtm only when needed
-					if (NetworkDataIterop.CheckForChanges(networkDataInfoDtm, networkData) == true)
+					if (NetworkDataInterop.CheckForChanges(networkDataInfoDtm, networkData) == true)
 					{
 						// A network data item may be rewritten by the fix-up, which is why it is
 						// passed by ref.

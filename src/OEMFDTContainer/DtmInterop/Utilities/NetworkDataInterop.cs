@@ -4,7 +4,7 @@ namespace OEMFDTContainer.DtmInterop.Utilities
     using Fdt.Dtm.Network;
 
     /// <summary>Compares FDT 1.2 network data with the FDT 3 DTM's.</summary>
-    public static class NetworkDataIterop
+    public static class NetworkDataInterop
     {
         /// <summary>Gets whether an item must be written: the DTM has no item with its id, or another address.</summary>
         public static bool CheckForChanges(NetworkDataInfo networkDataInfo, NetworkData networkData)
