@@ -6,7 +6,6 @@ namespace OEMFDTContainer.DtmInterop
     using Fdt.Dtm.Channels;
     using Fdt.Frame;
     using OEMFDTContainer.DtmInterop.Utilities;
-    using Utilities;
     using Runtime = OEMFDTContainer.Runtime;
     using DtmInterop.FdtAdapter;
 
@@ -18,19 +17,19 @@ namespace OEMFDTContainer.DtmInterop
     /// </summary>
     internal sealed class DtmProtocolInfoAdapter : IDtmInteropInfoProviderFdt1, IDtmActiveProtocolsService
     {
-        public DtmProtocolInfoAdapter(OEMFDTContainer.DtmRuntime.IDtmContainerFdt3 owner, System.Guid ownerSystemTag)
+        public DtmProtocolInfoAdapter(IDtmContainerFdt3 owner, Guid ownerSystemTag)
         {
             this.owner = owner;
             this.ownerSystemTag = ownerSystemTag;
             // The cast throws InvalidCastException at construction if the owner's type info does
             // not implement ITypeInfoProviderFdt3, so RequiredProtocols can rely on it later.
-            this.typeInfoProvider = (OEMFDTContainer.Runtime.ITypeInfoProviderFdt3)owner.DtmDeviceTypeInfo;
+            this.typeInfoProvider = (Runtime.ITypeInfoProviderFdt3)owner.DtmDeviceTypeInfo;
         }
 
-        public System.Collections.Generic.IReadOnlyCollection<OEMFDTContainer.Runtime.BusProtocol> ActiveProtocols
+        public IReadOnlyCollection<Runtime.BusProtocol> ActiveProtocols
         {
-            get => ((OEMFDTContainer.DtmRuntime.IDtmActiveProtocolsService) this.owner).ActiveProtocols;
-            set => ((OEMFDTContainer.DtmRuntime.IDtmActiveProtocolsService) this.owner).ActiveProtocols = value;
+            get => ((IDtmActiveProtocolsService) this.owner).ActiveProtocols;
+            set => ((IDtmActiveProtocolsService) this.owner).ActiveProtocols = value;
         }
 
         public bool InitializeActiveProtocols()
@@ -40,21 +39,21 @@ namespace OEMFDTContainer.DtmInterop
             return false;
         }
 
-        public void SetActiveProtocolsToDtm(System.Collections.Generic.IEnumerable<OEMFDTContainer.Runtime.BusProtocol> protocols)
+        public void SetActiveProtocolsToDtm(IEnumerable<Runtime.BusProtocol> protocols)
         {
-            ((OEMFDTContainer.DtmRuntime.IDtmActiveProtocolsService) this.owner).SetActiveProtocolsToDtm(protocols);
+            ((IDtmActiveProtocolsService) this.owner).SetActiveProtocolsToDtm(protocols);
         }
 
         public Guid OwnerSystemTag => this.ownerSystemTag;
 
-        public Fdt.Frame.IDtmProxy DtmProxy
+        public IDtmProxy DtmProxy
         {
             get
             {
                 // Each read resolves the factory and creates a new proxy, so callers should keep
                 // the returned proxy rather than read this property repeatedly.
                 var dtmRuntimeFactory = this.owner.IocContainer.Resolve<IDtmRuntimeFactoryFdt3>(true);
-                return DataMapper.Adapt<Fdt.Frame.IDtmProxy>(dtmRuntimeFactory.CreateDtmProxy(this.owner, this.OwnerSystemTag));
+                return DataMapper.Adapt<IDtmProxy>(dtmRuntimeFactory.CreateDtmProxy(this.owner, this.OwnerSystemTag));
             }
         }
 
@@ -73,7 +72,7 @@ namespace OEMFDTContainer.DtmInterop
                 // running throws instead of returning stale or empty data.
                 if (!this.owner.IsRunning)
                 {
-                    throw new System.InvalidOperationException(OEMFDTContainer.Runtime.Resources.RunningRequired);
+                    throw new InvalidOperationException(Runtime.Resources.RunningRequired);
                 }
 
                 // When the driver exposes no channels, null is passed through to the mapper.
@@ -86,10 +85,10 @@ namespace OEMFDTContainer.DtmInterop
         /// </summary>
         public bool SupportProcessData => this.owner.Dtm.ProcessData != null;
 
-        private readonly OEMFDTContainer.DtmRuntime.IDtmContainerFdt3 owner;
+        private readonly IDtmContainerFdt3 owner;
 
-        private readonly System.Guid ownerSystemTag;
+        private readonly Guid ownerSystemTag;
 
-        private readonly OEMFDTContainer.Runtime.ITypeInfoProviderFdt3 typeInfoProvider;
+        private readonly Runtime.ITypeInfoProviderFdt3 typeInfoProvider;
     }
 }
